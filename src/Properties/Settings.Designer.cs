@@ -14,6 +14,15 @@ namespace cspMiddleware.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:5080/api/errorlog")]
+        public string ErrorLogUrl {
+            get {
+                return ((string)(this["ErrorLogUrl"]));
+            }
+        }
     }
 }
 
